@@ -1,0 +1,41 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class Border : MonoBehaviour
+{
+    public bool IsInverted;
+    public bool IsVertical;
+    public float OffsetY;
+
+    private void Awake()
+    {
+        Refresh();
+    }
+
+    /// <summary>
+    /// The border is 5 world units thick. A vertical border spans the width and sits just above or
+    /// below the screen plus OffsetY, while a horizontal one sits just outside the left or right
+    /// edge.
+    /// </summary>
+    public void Refresh()
+    {
+        float horizontalSize = 5.0f;
+        float verticalSize = horizontalSize;
+        float screenWorldHeight = ScreenSize.GetScreenWorldHeight();
+
+        float dir = IsInverted ? -1 : 1;
+
+        if (IsVertical)
+        {
+            screenWorldHeight = horizontalSize;
+            verticalSize = ScreenSize.GetScreenWorldWidth();
+            transform.position = new Vector3(0, dir * (ScreenSize.GetScreenWorldHeight()/2.0f + screenWorldHeight/2.0f + OffsetY));
+        }
+        else
+        {
+            transform.position = new Vector3(dir * (ScreenSize.GetScreenWorldWidth() /2.0f + verticalSize/2.0f), 0);
+        }
+
+        transform.localScale = new Vector3(verticalSize, screenWorldHeight);
+    }
+}
