@@ -21,6 +21,11 @@ public class BlockSpawnPoints : MonoBehaviour {
         _availableSpawnPoints.AddRange(SpawnPoints);    
     }
 
+    private void Update()
+    {
+        CreateBlockAtRandomSpawnPosition();
+    }
+
     private void CreateBlockAtRandomSpawnPosition()
     {
         if (!HasAvailableSpawnPoint()) return;

@@ -208,9 +208,8 @@ public class PassiveGenerationUI : MonoBehaviour
         while (timer < duration)
         {
             timer += Time.deltaTime;
-            // On the last frame percent can exceed 1, e.g. timer 1.02 over 1.0 shows 102% of the
-            // reward.
-            float percent = timer / duration;
+            // Clamped, so the last frame shows exactly the reward.
+            float percent = Mathf.Clamp01(timer / duration);
             RewardText.text = (percent * reward).ToShortString();
 
             yield return null;

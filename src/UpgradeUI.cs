@@ -52,6 +52,12 @@ public class UpgradeUI : MonoBehaviour
     private Coroutine _upgradeTutorialCoroutine;
     private int _buttonsHits;
 
+    private void Awake()
+    {
+        if (!PlayerData.HasSeenUpgradeTutorial())
+            BuyButton.onClick.AddListener(UpgradeTutorial);
+    }
+
     /// <summary>
     /// Each call adds the callback to ButtonEvents again, so calling this twice for one upgrade
     /// registers the buy callback twice.
@@ -84,6 +90,7 @@ public class UpgradeUI : MonoBehaviour
         if (_buttonsHits > 5)
         {
             TutorialBubble.Instance.Display(BuyButton.transform.position + new Vector3(0, 50), 1f, 3f);
+            PlayerData.UpgradeTutorialSeen();
             RemoveAllTutorials();
         }
 

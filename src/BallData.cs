@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class BallData
+{
+    public int Level;
+}

@@ -1,0 +1,216 @@
+// Stand-in for Unity's GameObject: a named, activatable holder of components in the transform hierarchy.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> comps = new List<Component>();
+        internal Transform tr;
+        internal bool activeSelfFlag = true;
+        internal bool isAsset;
+        internal bool keep;
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name)
+        {
+            Init(name, false);
+        }
+
+        public GameObject(string name, params Type[] components)
+        {
+            Init(name, Array.IndexOf(components, typeof(RectTransform)) >= 0);
+            foreach (Type t in components)
+            {
+                if (!typeof(Transform).IsAssignableFrom(t))
+                {
+                    AddComponent(t);
+                }
+            }
+        }
+
+        internal GameObject(string name, bool rect)
+        {
+            Init(name, rect);
+        }
+
+        private void Init(string name, bool rect)
+        {
+            m_Name = name;
+            tr = rect ? new RectTransform() : new Transform();
+            Attach(tr);
+            World.roots.Add(this);
+        }
+
+        internal void Attach(Component c)
+        {
+            c.go = this;
+            comps.Add(c);
+            World.components.Add(c);
+            if (c is MonoBehaviour mb)
+            {
+                World.behaviours.Add(mb);
+            }
+        }
+
+        public GameObject gameObject => this;
+
+        public Transform transform => tr;
+
+        public bool activeSelf => activeSelfFlag;
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = tr; t != null; t = t.parentT)
+                {
+                    if (!t.go.activeSelfFlag)
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (activeSelfFlag == value)
+            {
+                return;
+            }
+            bool was = activeInHierarchy;
+            activeSelfFlag = value;
+            World.ActiveChanged(this, was);
+        }
+
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+
+        public Component AddComponent(Type type)
+        {
+            if (type == typeof(RectTransform) || type == typeof(Transform))
+            {
+                if (type == typeof(RectTransform) && !(tr is RectTransform))
+                {
+                    ReplaceTransform();
+                }
+                return tr;
+            }
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract)
+            {
+                Debug.LogError("AddComponent asking for invalid type " + type);
+                return null;
+            }
+            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null)
+                {
+                    AddComponent(req.m_Type0);
+                }
+            }
+            Component c = (Component)Activator.CreateInstance(type, true);
+            Attach(c);
+            if (World.suppress == 0 && World.InScene(this) && activeInHierarchy)
+            {
+                World.Wake(c);
+            }
+            return c;
+        }
+
+        private void ReplaceTransform()
+        {
+            Transform old = tr;
+            RectTransform rt = new RectTransform();
+            rt.go = this;
+            rt.localPos = old.localPos;
+            rt.localRot = old.localRot;
+            rt.localScl = old.localScl;
+            rt.parentT = old.parentT;
+            rt.children.AddRange(old.children);
+            foreach (Transform child in rt.children)
+            {
+                child.parentT = rt;
+            }
+            if (old.parentT != null)
+            {
+                old.parentT.children[old.parentT.children.IndexOf(old)] = rt;
+            }
+            comps[comps.IndexOf(old)] = rt;
+            World.components.Add(rt);
+            old.m_Destroyed = true;
+            tr = rt;
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component c in comps)
+            {
+                if (c is T t)
+                {
+                    return t;
+                }
+            }
+            return default;
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in comps)
+            {
+                if (type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public T GetComponentInChildren<T>()
+        {
+            List<T> found = new List<T>();
+            Collect(this, found, true);
+            return found.Count > 0 ? found[0] : default;
+        }
+
+        public T[] GetComponentsInChildren<T>()
+        {
+            List<T> found = new List<T>();
+            Collect(this, found, false);
+            return found.ToArray();
+        }
+
+        /// <summary>Depth-first over active objects, self first.</summary>
+        private static bool Collect<T>(GameObject go, List<T> found, bool first)
+        {
+            if (!go.activeInHierarchy)
+            {
+                return false;
+            }
+            foreach (Component c in go.comps)
+            {
+                if (c is T t)
+                {
+                    found.Add(t);
+                    if (first)
+                    {
+                        return true;
+                    }
+                }
+            }
+            foreach (Transform child in go.tr.children)
+            {
+                if (Collect(child.go, found, first) && first)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
+}
