@@ -21,27 +21,17 @@ namespace UnityEngine
         public static NetworkReachability internetReachability =>
             EngineHost.NetworkReachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
 
+        /// <summary>From the current UI culture; Chinese is Traditional for zh-Hant, TW, HK and MO.</summary>
         public static SystemLanguage systemLanguage
         {
             get
             {
                 CultureInfo c = CultureInfo.CurrentUICulture;
-                switch (c.TwoLetterISOLanguageName)
-                {
-                    case "en": return SystemLanguage.English;
-                    case "fr": return SystemLanguage.French;
-                    case "de": return SystemLanguage.German;
-                    case "it": return SystemLanguage.Italian;
-                    case "ja": return SystemLanguage.Japanese;
-                    case "pt": return SystemLanguage.Portuguese;
-                    case "ru": return SystemLanguage.Russian;
-                    case "es": return SystemLanguage.Spanish;
-                    case "zh":
-                        string n = c.Name;
-                        return n.Contains("Hant") || n.EndsWith("TW") || n.EndsWith("HK") || n.EndsWith("MO")
-                            ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
-                    default: return SystemLanguage.Unknown;
-                }
+                int i = Array.IndexOf(new[] { "en", "fr", "de", "it", "ja", "pt", "ru", "es", "zh" }, c.TwoLetterISOLanguageName);
+                SystemLanguage[] found = { SystemLanguage.English, SystemLanguage.French, SystemLanguage.German, SystemLanguage.Italian,
+                    SystemLanguage.Japanese, SystemLanguage.Portuguese, SystemLanguage.Russian, SystemLanguage.Spanish, SystemLanguage.ChineseSimplified };
+                bool hant = c.Name.Contains("Hant") || c.Name.EndsWith("TW") || c.Name.EndsWith("HK") || c.Name.EndsWith("MO");
+                return i < 0 ? SystemLanguage.Unknown : i == 8 && hant ? SystemLanguage.ChineseTraditional : found[i];
             }
         }
 

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Threading;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -45,7 +46,7 @@ namespace UnityEngine
 
         public static void Start(int buildIndex = 0)
         {
-            World.LoadScene(buildIndex);
+            SceneManager.LoadScene(buildIndex);
             World.lastReal = World.clock.Elapsed.TotalSeconds;
         }
 

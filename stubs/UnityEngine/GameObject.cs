@@ -1,7 +1,7 @@
 // Stand-in for Unity's GameObject: a named, activatable holder of components in the transform hierarchy.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -64,20 +64,7 @@ namespace UnityEngine
 
         public bool activeSelf => activeSelfFlag;
 
-        public bool activeInHierarchy
-        {
-            get
-            {
-                for (Transform t = tr; t != null; t = t.parentT)
-                {
-                    if (!t.go.activeSelfFlag)
-                    {
-                        return false;
-                    }
-                }
-                return true;
-            }
-        }
+        public bool activeInHierarchy => activeSelfFlag && (tr.parentT == null || tr.parentT.go.activeInHierarchy);
 
         public void SetActive(bool value)
         {
@@ -147,70 +134,22 @@ namespace UnityEngine
             tr = rt;
         }
 
-        public T GetComponent<T>()
-        {
-            foreach (Component c in comps)
-            {
-                if (c is T t)
-                {
-                    return t;
-                }
-            }
-            return default;
-        }
+        public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in comps)
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
+        public Component GetComponent(Type type) => comps.Find(type.IsInstanceOfType);
 
-        public T GetComponentInChildren<T>()
-        {
-            List<T> found = new List<T>();
-            Collect(this, found, true);
-            return found.Count > 0 ? found[0] : default;
-        }
+        public T GetComponentInChildren<T>() => Collect<T>(this).FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            List<T> found = new List<T>();
-            Collect(this, found, false);
-            return found.ToArray();
-        }
+        public T[] GetComponentsInChildren<T>() => Collect<T>(this).ToArray();
 
         /// <summary>Depth-first over active objects, self first.</summary>
-        private static bool Collect<T>(GameObject go, List<T> found, bool first)
+        private static IEnumerable<T> Collect<T>(GameObject go)
         {
             if (!go.activeInHierarchy)
             {
-                return false;
+                return Enumerable.Empty<T>();
             }
-            foreach (Component c in go.comps)
-            {
-                if (c is T t)
-                {
-                    found.Add(t);
-                    if (first)
-                    {
-                        return true;
-                    }
-                }
-            }
-            foreach (Transform child in go.tr.children)
-            {
-                if (Collect(child.go, found, first) && first)
-                {
-                    return true;
-                }
-            }
-            return false;
+            return go.comps.OfType<T>().Concat(go.tr.children.SelectMany(child => Collect<T>(child.go)));
         }
     }
 }

@@ -183,7 +183,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb && !mb.m_Destroyed && InScene(go) && go.activeInHierarchy)
                 {
-                    Send(mb, Msgs(mb).Collision, collision);
+                    Send(mb, Msg(mb, "OnCollisionEnter2D"), collision);
                 }
             }
         }

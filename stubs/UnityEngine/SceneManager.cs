@@ -49,7 +49,7 @@ namespace UnityEngine.SceneManagement
             return World.activeScene;
         }
 
-        /// <summary>Loads (Single) at the end of the current frame, or of the next one when called between frames.</summary>
+        /// <summary>Loads (Single) at the end of the current frame; between frames at once (after the scene being loaded, if any).</summary>
         public static void LoadScene(int sceneBuildIndex)
         {
             if (!World.scenes.ContainsKey(sceneBuildIndex))
@@ -58,6 +58,10 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             World.pendingScene = sceneBuildIndex;
+            if (!World.inFrame)
+            {
+                World.LoadPending();
+            }
         }
 
         internal static void Raise(Scene old, Scene now)

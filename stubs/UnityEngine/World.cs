@@ -14,12 +14,6 @@ namespace UnityEngine
         internal Action build;
     }
 
-    /// <summary>The message methods of a MonoBehaviour type (declared or inherited, any visibility).</summary>
-    internal sealed class Messages
-    {
-        internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnGUI, OnDisable, OnDestroy, Pause, Quit, Collision;
-    }
-
     internal static partial class World
     {
         internal static Dictionary<int, SceneEntry> scenes;
@@ -27,11 +21,11 @@ namespace UnityEngine
         internal static List<Component> components;
         internal static List<MonoBehaviour> behaviours;
         internal static List<KeyValuePair<Object, float>> destroys;
-        internal static Dictionary<Type, Messages> messages;
+        internal static Dictionary<(Type, string), MethodInfo> messages;
         internal static List<Exception> exceptions;
         internal static Scene activeScene;
         internal static int pendingScene, suppress, frameCount, targetFrameRate, lastId;
-        internal static bool pendingQuit, hasQuit, inFrame;
+        internal static bool pendingQuit, hasQuit, inFrame, loading;
         internal static Stopwatch clock;
         internal static double lastReal;
         internal static float time, unscaledTime, deltaTime, unscaledDeltaTime, timeScale;
@@ -49,7 +43,7 @@ namespace UnityEngine
             components = new List<Component>();
             behaviours = new List<MonoBehaviour>();
             destroys = new List<KeyValuePair<Object, float>>();
-            messages = new Dictionary<Type, Messages>();
+            messages = new Dictionary<(Type, string), MethodInfo>();
             exceptions = new List<Exception>();
             coroutines = new List<Coroutine>();
             invokes = new List<Invocation>();
@@ -57,7 +51,7 @@ namespace UnityEngine
             pendingScene = -1;
             suppress = frameCount = 0;
             targetFrameRate = 60;
-            pendingQuit = hasQuit = inFrame = false;
+            pendingQuit = hasQuit = inFrame = loading = false;
             clock = Stopwatch.StartNew();
             lastReal = 0;
             time = unscaledTime = deltaTime = unscaledDeltaTime = 0f;
@@ -94,18 +88,15 @@ namespace UnityEngine
             return null;
         }
 
-        internal static Messages Msgs(MonoBehaviour mb)
+        /// <summary>The message method of that name on the script's class or a base class (cached).</summary>
+        internal static MethodInfo Msg(MonoBehaviour mb, string name)
         {
-            Type t = mb.GetType();
-            if (!messages.TryGetValue(t, out Messages m))
+            if (!messages.TryGetValue((mb.GetType(), name), out MethodInfo m))
             {
-                messages[t] = m = new Messages
-                {
-                    Awake = Find(t, "Awake"), OnEnable = Find(t, "OnEnable"), Start = Find(t, "Start"), Update = Find(t, "Update"),
-                    LateUpdate = Find(t, "LateUpdate"), OnGUI = Find(t, "OnGUI"), OnDisable = Find(t, "OnDisable"),
-                    OnDestroy = Find(t, "OnDestroy"), Pause = Find(t, "OnApplicationPause", typeof(bool)), Quit = Find(t, "OnApplicationQuit"),
-                    Collision = Find(t, "OnCollisionEnter2D", typeof(Collision2D)) ?? Find(t, "OnCollisionEnter2D"),
-                };
+                Type t = mb.GetType();
+                m = name == "OnApplicationPause" ? Find(t, name, typeof(bool))
+                    : name == "OnCollisionEnter2D" ? Find(t, name, typeof(Collision2D)) ?? Find(t, name) : Find(t, name);
+                messages[(t, name)] = m;
             }
             return m;
         }
@@ -141,12 +132,12 @@ namespace UnityEngine
             if (!mb.awoken)
             {
                 mb.awoken = true;
-                Send(mb, Msgs(mb).Awake);
+                Send(mb, Msg(mb, "Awake"));
             }
             if (mb.m_Enabled && !mb.enabledSent && !mb.m_Destroyed && mb.go.activeInHierarchy)
             {
                 mb.enabledSent = true;
-                Send(mb, Msgs(mb).OnEnable);
+                Send(mb, Msg(mb, "OnEnable"));
             }
         }
 
@@ -155,7 +146,7 @@ namespace UnityEngine
             if (mb.enabledSent)
             {
                 mb.enabledSent = false;
-                Send(mb, Msgs(mb).OnDisable);
+                Send(mb, Msg(mb, "OnDisable"));
             }
         }
 
@@ -227,7 +218,7 @@ namespace UnityEngine
                 if (messages && c is MonoBehaviour mb && InScene(c.go))
                 {
                     Disable(mb);
-                    Send(mb, mb.awoken ? Msgs(mb).OnDestroy : null);
+                    Send(mb, mb.awoken ? Msg(mb, "OnDestroy") : null);
                 }
                 c.go?.comps.Remove(c);
                 KillComponent(c);
@@ -244,7 +235,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb && mb.awoken && !mb.m_Destroyed)
                 {
-                    Send(mb, Msgs(mb).OnDestroy);
+                    Send(mb, Msg(mb, "OnDestroy"));
                 }
             }
             foreach (Transform child in go.tr.children.ToArray())
@@ -304,13 +295,13 @@ namespace UnityEngine
                 frameCount++;
                 StepPhysics(deltaTime);
                 UpdateInput();
-                Broadcast(m => m.Start, true);
-                Broadcast(m => m.Update, false);
+                Broadcast("Start", true);
+                Broadcast("Update", false);
                 RunCoroutines();
                 RunInvokes();
-                Broadcast(m => m.LateUpdate, false);
+                Broadcast("LateUpdate", false);
                 GUI.BeginFrame();
-                Broadcast(m => m.OnGUI, false);
+                Broadcast("OnGUI", false);
                 EndOfFrame();
             }
             finally
@@ -320,7 +311,7 @@ namespace UnityEngine
         }
 
         /// <summary>One message to a snapshot of the running behaviours (start: Start to those not started yet).</summary>
-        private static void Broadcast(Func<Messages, MethodInfo> pick, bool start)
+        private static void Broadcast(string message, bool start)
         {
             behaviours.RemoveAll(b => b.m_Destroyed);
             foreach (MonoBehaviour mb in behaviours.ToArray())
@@ -328,7 +319,7 @@ namespace UnityEngine
                 if (mb.enabledSent && mb.started != start)
                 {
                     mb.started = true;
-                    Send(mb, pick(Msgs(mb)));
+                    Send(mb, Msg(mb, message));
                 }
             }
         }
@@ -342,12 +333,7 @@ namespace UnityEngine
                     Destroy(d.Key, true);
                 }
             }
-            if (pendingScene >= 0)
-            {
-                int index = pendingScene;
-                pendingScene = -1;
-                LoadScene(index);
-            }
+            LoadPending();
             if (pendingQuit)
             {
                 Quit();
@@ -355,13 +341,28 @@ namespace UnityEngine
             components.RemoveAll(c => c.m_Destroyed);
         }
 
-        internal static void LoadScene(int index)
+        /// <summary>Loads the requested scene(s); a request made while a scene loads waits for that load to end.</summary>
+        internal static void LoadPending()
         {
-            if (!scenes.TryGetValue(index, out SceneEntry entry))
+            while (pendingScene >= 0 && !loading)
             {
-                Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings.");
-                return;
+                int index = pendingScene;
+                pendingScene = -1;
+                loading = true;
+                try
+                {
+                    LoadScene(index);
+                }
+                finally
+                {
+                    loading = false;
+                }
             }
+        }
+
+        private static void LoadScene(int index)
+        {
+            SceneEntry entry = scenes[index];
             Scene old = activeScene;
             foreach (GameObject root in roots.ToArray())
             {
@@ -394,7 +395,7 @@ namespace UnityEngine
             {
                 if (mb.awoken && InScene(mb.go) && mb.go.activeInHierarchy)
                 {
-                    Send(mb, quit ? Msgs(mb).Quit : Msgs(mb).Pause, paused);
+                    Send(mb, quit ? Msg(mb, "OnApplicationQuit") : Msg(mb, "OnApplicationPause"), paused);
                 }
             }
         }
