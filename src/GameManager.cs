@@ -399,8 +399,9 @@ public class GameManager : MonoBehaviour
         while (seconds < duration)
         {
             // Each frame adds its share of the reward by frame time; with a duration of 1, 300 in
-            // total and a frame time of 0.02, that is 6 per frame.
-            double rewardPerLoop = Time.deltaTime / duration * realAmount;
+            // total and a frame time of 0.02, that is 6 per frame. The last share is cut to what is
+            // left, so the total added never passes the reward.
+            double rewardPerLoop = Math.Min(Time.deltaTime / duration * realAmount, realAmount - amountAdded);
 
             reward -= rewardPerLoop;
             amountAdded += rewardPerLoop;
