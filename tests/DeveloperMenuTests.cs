@@ -10,22 +10,6 @@ public class DeveloperMenuTests : GameTest
     private const string Menu = "DeveloperMenu/Menu/";
     private static readonly string NL = Environment.NewLine;
 
-    private static string Output(Action run)
-    {
-        TextWriter old = Console.Out;
-        var writer = new StringWriter();
-        Console.SetOut(writer);
-        try
-        {
-            run();
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        return writer.ToString();
-    }
-
     private static void TapABlock()
     {
         Block block = UnityEngine.Object.FindObjectsOfType<Block>()[0];

@@ -89,6 +89,23 @@ public abstract class GameTest : IDisposable
 
     protected static GameManager Game => GameManager.Instance;
 
+    /// <summary>What the stand-ins print (ads, analytics, URLs) while the action runs.</summary>
+    protected static string Output(Action action)
+    {
+        TextWriter stdout = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(stdout);
+        }
+        return log.ToString();
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();

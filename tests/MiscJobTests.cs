@@ -12,22 +12,6 @@ public class MiscJobTests : GameTest
     private const string Rating = "Canvas/RatingPopup/";
     private const string StoreUrl = "OpenURL: https://play.google.com/store/apps/details?id=com.example.idleballs";
 
-    private static string Output(Action run)
-    {
-        TextWriter old = Console.Out;
-        var writer = new StringWriter();
-        Console.SetOut(writer);
-        try
-        {
-            run();
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        return writer.ToString();
-    }
-
     [Fact]
     public void RatingPromptShowsFiveSecondsAfterLaunchOnceADayPassedAndFiveStarsOpenTheStore()
     {

@@ -112,20 +112,4 @@ public class SettingsTests : GameTest
         Assert.DoesNotContain("createBanner", log);
         Assert.DoesNotContain("requestInterstitialAd", log);
     }
-
-    private static string Output(Action action)
-    {
-        var log = new StringWriter();
-        TextWriter stdout = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(stdout);
-        }
-        return log.ToString();
-    }
 }
