@@ -249,7 +249,9 @@ public static class Program
             Button button = go.GetComponent<Button>();
             if (button != null && button.enabled)
             {
-                Console.WriteLine("button " + path + " interactable=" + button.interactable + " clickable=" + (button.interactable && !Blocked(go.transform)));
+                Image image = go.GetComponent<Image>();
+                Console.WriteLine("button " + path + " interactable=" + button.interactable + " clickable=" + (button.interactable && !Blocked(go.transform))
+                    + (image != null ? " image=" + (image.sprite != null ? image.sprite.name : "none") + " " + image.color : ""));
             }
             Slider slider = go.GetComponent<Slider>();
             if (slider != null && slider.enabled)
