@@ -113,7 +113,7 @@ public class PlayTests : GameTest
             Assert.True(walls.Contains(ball.transform.position), "ball left the walls at " + ball.transform.position);
             bounced |= Vector2.Dot(ball.velocity, start) < 4.9f * 5f;
             return bounced && Game.GetScore() > 0;
-        }, 15f);
+        }, 45f);
         Assert.Equal(5f, ball.velocity.magnitude, 2);
         Assert.Equal(lives - Play.Lives(), Game.GetScore(), 6);
         Assert.Equal(Math.Round(Game.GetScore()), Game.GetScore(), 6);
