@@ -32,33 +32,19 @@ internal static class Play
 
     public static double Lives() => Blocks().Sum(b => b.GetLife());
 
-    /// <summary>What the action prints to standard output (or to standard error, where Debug.Log writes).</summary>
-    public static string Capture(Action act, bool error = false)
+    /// <summary>What the action writes to standard error, where Debug.Log writes.</summary>
+    public static string CaptureLog(Action act)
     {
-        TextWriter old = error ? Console.Error : Console.Out;
+        TextWriter old = Console.Error;
         StringWriter log = new StringWriter();
-        if (error)
-        {
-            Console.SetError(log);
-        }
-        else
-        {
-            Console.SetOut(log);
-        }
+        Console.SetError(log);
         try
         {
             act();
         }
         finally
         {
-            if (error)
-            {
-                Console.SetError(old);
-            }
-            else
-            {
-                Console.SetOut(old);
-            }
+            Console.SetError(old);
         }
         return log.ToString();
     }
@@ -149,7 +135,7 @@ public class PlayTests : GameTest
     [Fact]
     public void ALevelsBlocksAreMadeAndTheNextLevelFollowsWhenAllDie()
     {
-        string log = Play.Capture(() =>
+        string log = Output(() =>
         {
             Launch(1);
             WaitFor(Play.FirstLevelCreated, 2f);
@@ -177,7 +163,7 @@ public class PlayTests : GameTest
         Launch(1);
         Assert.Equal("Level 5", TextOf(Level));
 
-        string log = Play.Capture(() =>
+        string log = Output(() =>
         {
             Play.TapAllDead();
             WaitFor(() => TextOf(Level) == "Level 6" && Play.Lives() > 1, 6f);

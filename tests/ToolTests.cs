@@ -52,11 +52,11 @@ public class ToolTests : GameTest
     {
         Launch(1);
         BallSetupHelper helper = Get<BallSetupHelper>("Balls");
-        string log = Play.Capture(() =>
+        string log = Play.CaptureLog(() =>
         {
             helper.SetupCost();
             helper.SetupPower();
-        }, true);
+        });
         Ball[] balls = Game.GetBalls();
         Assert.Equal(new double[] { 15, 240, 3840 }, balls.Select(b => b.Upgrade.BaseCost));
         Assert.Equal(new double[] { 1, 7, 49 }, balls.Select(b => b.Upgrade.BaseValue));
@@ -85,7 +85,7 @@ public class ToolTests : GameTest
 
         ABTestManager.Instance.CreateABTest("Rare", 0.2f, () => { });
         ABTestManager.Instance.CreateABTest("Common", 0.8f, () => { });
-        string log = Play.Capture(() => ABTestManager.Instance.SimulateABTest(2000), true);
+        string log = Play.CaptureLog(() => ABTestManager.Instance.SimulateABTest(2000));
         var shares = Regex.Matches(log, @"(\w+): (\d+) \(.*\) - events: (\d+)").ToDictionary(
             m => m.Groups[1].Value, m => (users: int.Parse(m.Groups[2].Value), events: int.Parse(m.Groups[3].Value)));
         Assert.Equal(2000, shares["Rare"].users + shares["Common"].users);
