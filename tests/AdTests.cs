@@ -52,7 +52,7 @@ public class AdTests : GameTest
         Launch(1);
         Click("Canvas/BottomBar/TabButtons/BoosterButton");
         Click(tap + "Button");
-        WaitFor(() => PassiveGeneration.Instance.watchingAd, 1f);
+        WaitForVideoShown();
         WaitFor(() => !PassiveGeneration.Instance.watchingAd, 1f);
 
         AdManager.instance.onRewardedVideoReceivedRewardEvent(new MoPubManager.RewardedVideoData());

@@ -62,7 +62,7 @@ public class BoosterTests : GameTest
     private static void Watch()
     {
         Click(Tap + "Button");
-        WaitFor(() => PassiveGeneration.Instance.watchingAd, 1f);
+        WaitForVideoShown();
         WaitFor(() => !PassiveGeneration.Instance.watchingAd && Get<Button>(Tap + "Button").interactable, 1f);
     }
 

@@ -155,7 +155,7 @@ public class EconomyRuleTests : GameTest
     private static void Watch(string booster, int videoSeconds)
     {
         Click(Boosters + booster + "/Button");
-        WaitFor(() => PassiveGeneration.Instance.watchingAd, 1f);
+        WaitForVideoShown();
         Thread.Sleep(videoSeconds * 1000);
         WaitFor(() => !PassiveGeneration.Instance.watchingAd && Get<Button>(Boosters + booster + "/Button").interactable, 1f);
     }

@@ -64,6 +64,19 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>
+    /// Waits, frame by frame, until a video is on screen: the ad is shown, rewards and closes within
+    /// three frames, so a coarser wait could miss it.
+    /// </summary>
+    protected static void WaitForVideoShown()
+    {
+        for (int frames = 0; !PassiveGeneration.Instance.watchingAd; frames++)
+        {
+            Assert.True(frames < 60, "no video shown");
+            EngineHost.Run(1f / 60);
+        }
+    }
+
     protected static GameObject Find(string path)
     {
         var go = Program.Find(path);
