@@ -38,7 +38,7 @@ public class UpgradeTests : GameTest
         Click(Ball1 + "BuyButton");
         Assert.True(ball.gameObject.activeSelf);
         Assert.Equal(5f, ball.GetComponent<Rigidbody2D>().velocity.magnitude, 2);
-        Assert.Equal(score, Game.GetScore());
+        Assert.True(Game.GetScore() >= score, "the first ball is free; a hit in its first frame may pay");
         Assert.Equal("Lvl 1", TextOf(Ball1 + "Level"));
         Assert.Equal("17", Cost(Ball1));
     }
