@@ -71,7 +71,7 @@ public class PassiveGenerationUI : MonoBehaviour
         // Removed before disabling so repeated enables never stack several click listeners.
         DoubleCollectBtn.onClick.RemoveListener(DoubleCollectBtnClick);
         DoubleCollectBtn.interactable = false;
-        DoubleCollectBtn.GetComponentInChildren<Text>().text = unavailableString.GetTranslatedItem();
+        DoubleCollectBtn.GetComponentInChildren<Text>(true).text = unavailableString.GetTranslatedItem();
     }
 
     private void EnableDoubleBtn()
@@ -84,7 +84,7 @@ public class PassiveGenerationUI : MonoBehaviour
         // twice.
         DoubleCollectBtn.onClick.AddListener(DoubleCollectBtnClick);
         DoubleCollectBtn.interactable = true;
-        DoubleCollectBtn.GetComponentInChildren<Text>().text = doubleCollectString.GetTranslatedItem();
+        DoubleCollectBtn.GetComponentInChildren<Text>(true).text = doubleCollectString.GetTranslatedItem();
     }
 
     private void OnEnable()

@@ -28,6 +28,8 @@ public class IncomeTests : GameTest
     {
         ReturnAfter(100);
         double reward = double.Parse(TextOf(Popup + "Reward"));
+        Assert.True(Get<Button>(Popup + "DoubleCollect").interactable);
+        Assert.Equal("Collect x2", TextOf(Popup + "DoubleCollect/Text"));
 
         Click(Popup + "DoubleCollect");
         WaitFor(() => !Find("Canvas/PassiveIncomePopup").activeSelf, 4f);

@@ -20,6 +20,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
 
+        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
+
         public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
     }
 

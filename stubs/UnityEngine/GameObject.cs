@@ -140,16 +140,18 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => Collect<T>(this).FirstOrDefault();
 
+        public T GetComponentInChildren<T>(bool includeInactive) => Collect<T>(this, includeInactive).FirstOrDefault();
+
         public T[] GetComponentsInChildren<T>() => Collect<T>(this).ToArray();
 
-        /// <summary>Depth-first over active objects, self first.</summary>
-        private static IEnumerable<T> Collect<T>(GameObject go)
+        /// <summary>Depth-first over active objects (inactive ones too if asked), self first.</summary>
+        private static IEnumerable<T> Collect<T>(GameObject go, bool includeInactive = false)
         {
-            if (!go.activeInHierarchy)
+            if (!includeInactive && !go.activeInHierarchy)
             {
                 return Enumerable.Empty<T>();
             }
-            return go.comps.OfType<T>().Concat(go.tr.children.SelectMany(child => Collect<T>(child.go)));
+            return go.comps.OfType<T>().Concat(go.tr.children.SelectMany(child => Collect<T>(child.go, includeInactive)));
         }
     }
 }
