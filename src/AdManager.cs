@@ -219,14 +219,13 @@ public class AdManager : MonoBehaviour
     {
         sandbox = !sandbox;
 
+        // Runs before loadAdUnits, so DestroyBanner targets the banner unit that was showing.
+        ClearAds();
+
         // Plugins are cleared before reloading so units from the previous sandbox mode are not
         // kept.
         MoPub.clearPlugins();
         loadAdUnits();
-
-        // Runs after loadAdUnits, so DestroyBanner targets the new banner unit, not the one that
-        // was showing.
-        ClearAds();
     }
 
     void ClearAds()
@@ -256,6 +255,7 @@ public class AdManager : MonoBehaviour
 
     private void SetMediationSettings()
     {
+        mediationSettings.Clear();
         // Chartboost mediation settings
         var chartboostSettings = new MoPubMediationSetting("Chartboost");
         chartboostSettings.Add("customId", "the-user-id");
@@ -284,13 +284,12 @@ public class AdManager : MonoBehaviour
             DestroyBanner();
             loadBanner = false;
         }
-        // Only a loaded interstitial disables future interstitial fetches; if none is loaded,
-        // loadFS stays true.
+        // Future interstitial fetches are disabled whether or not one is loaded now.
         if (HasIntersitialReady())
         {
             DestroyInterstitial();
-            loadFS = false;
         }
+        loadFS = false;
     }
 
     public bool HasRewardedVideoReady()
@@ -543,7 +542,9 @@ public class AdManager : MonoBehaviour
     {
         MyLog("onInterstitialLoaded");
 
-        interstitialAdUnitsLoaded.Add(adUnitId);
+        // An interstitial requested before DeleteBannerAndFS is not kept.
+        if (loadFS)
+            interstitialAdUnitsLoaded.Add(adUnitId);
 
         if (debug)
             ShowInterstitial("debug");

@@ -67,6 +67,13 @@ public class Block : MonoBehaviour {
 		SetUseColor(BlockSpriteManager.GetUseColor());
 	}
 
+	private void OnDestroy()
+	{
+		BlockSpriteManager.OnSpriteChange -= SetSprite;
+		BlockSpriteManager.OnTextChange -= SetShowText;
+		BlockSpriteManager.OnUseColorChange -= SetUseColor;
+	}
+
 	private void SetUseColor(bool enabled) {
 		if (_spriteRenderer == null) return;
 		useColor = enabled;
@@ -169,6 +176,11 @@ public class Block : MonoBehaviour {
 	/// </summary>
 	private double Damage(double amount)
 	{
+		// A block below 1 life is already destroyed (Destroy acts at the end of the frame), so a
+		// second hit in the same frame deals nothing.
+		if (_life < 1)
+			return 0;
+
 		// reduce amount to remaining life before damages
 		if (_life < amount)
 			amount = _life;

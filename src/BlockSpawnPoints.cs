@@ -37,6 +37,7 @@ public class BlockSpawnPoints : MonoBehaviour {
         var newBlock = Instantiate(BlockPrefab, spawnPoint.position, Quaternion.Euler(0, 0, 0));
         
 		newBlock.SetLife(GameManager.Instance.GetCurrentBlocksLife());
+		newBlock.SetMaximumLife(GameManager.Instance.GetCurrentBlocksLife());
 		newBlock.transform.localScale = Vector3.one * BlockSize;
 
         newBlock.OnBlockHit += GameManager.Instance.IncrementScore;

@@ -107,7 +107,7 @@ public class BlockSpawner : MonoBehaviour
 		while (OverlapCircle(center, BlockSize) && lim-- > 0) {
 			center = BlockZone.bounds.GetRandomPosition(BlockSize + 0.15f);
 		}
-		if (lim <= 0) 
+		if (lim < 0) 
 			return Vector2.zero;
 		return center;
 	}

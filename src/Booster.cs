@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -147,7 +148,7 @@ public class Booster : MonoBehaviour {
 		// time leaves 0 remaining, so the state is cleared.
 		if (data.BoosterStack > 0) isRunning = true;
 		totalDuration = data.BoosterTotalDuration;
-		DateTime.TryParse(data.BoosterStartedTime, out startedTime);
+		DateTime.TryParse(data.BoosterStartedTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out startedTime);
 		if (GetSecondsRemaining() == 0)
 		{
 			isRunning = false;
@@ -161,7 +162,7 @@ public class Booster : MonoBehaviour {
 		{
 			Id = Id,
 			IsBoosterRunning = isRunning,
-			BoosterStartedTime = startedTime.ToString(),
+			BoosterStartedTime = startedTime.ToString(CultureInfo.InvariantCulture),
 			BoosterTotalDuration = totalDuration
 		};
 	}

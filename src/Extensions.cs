@@ -6,7 +6,7 @@ public static class Extensions
     public static string[] StringUnits = new string[]
     {
         "", "k", "m", "b", "t", "q", "Q", "u", "U", "s", "S", "p", "P", "o", "O", "n", "N", "d", "D", "g", "G", "h",
-        "H", "l", "L", "i", "I", "j", "J", "n", "N", "c", "C", "x", "X", "w", "W", "y", "Y", "z", "Z"
+        "H", "l", "L", "i", "I", "j", "J", "r", "R", "c", "C", "x", "X", "w", "W", "y", "Y", "z", "Z"
         
     };
 

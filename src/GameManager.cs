@@ -130,6 +130,7 @@ public class GameManager : MonoBehaviour
             LevelSystem.LoadData(PlayerData.GetLevelSystemData());
 
         UpdateUI();
+        StartCoroutine(CalculateActiveGeneration());
 
         PassiveGeneration.Instance.DisplayReward(true, true);
     }
@@ -185,12 +186,13 @@ public class GameManager : MonoBehaviour
 
     public void CollectTempScore()
     {
-        if(adManager.CanShowFS())
+        if(adManager != null && adManager.CanShowFS())
             adManager.ShowInterstitial("Collect score button");
 
         // The temp score is passed by value, so resetting it below does not change the amount
-        // being animated.
-        StartCoroutine(RewardAnim(1f, _tempScore));
+        // being animated. It already holds the revenue multiplier, which RewardAnim applies, so it
+        // is divided out here.
+        StartCoroutine(RewardAnim(1f, _tempScore / GetRevenueMultiplier()));
 
         // Reset temp score
         _tempScore = 0;
@@ -415,7 +417,8 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                IncrementScore(rewardPerLoop);
+                // IncrementScore applies the multiplier that realAmount already holds.
+                IncrementScore(rewardPerLoop / GetRevenueMultiplier());
             }
 
             GameUIManager.Instance.SetRewardText("+" + reward.ToShortString());
@@ -439,7 +442,7 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                IncrementScore(lastAmount);
+                IncrementScore(lastAmount / GetRevenueMultiplier());
             }
         }
 

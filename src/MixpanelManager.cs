@@ -169,20 +169,18 @@ public class MixpanelManager
 	}
 
 	/// <summary>
-	/// Runs only while MIXPANEL_KEY is missing. The key is written only for event-tracked installs,
-	/// so a people-only install sends its profile again on every launch.
+	/// Runs only while MIXPANEL_KEY is missing. The key is written for every install, so neither the
+	/// event nor the profile is sent again on a later launch.
 	/// </summary>
 	public void CreatePeopleFirstTime()
 	{
 		if (!PlayerPrefs.HasKey(MIXPANEL_KEY))
 		{
-			// The key is saved before sending the event, so the event is not sent again on the
-			// next launch.
+			// The key is saved before sending, so nothing is sent again on the next launch.
+			PlayerPrefs.SetInt(MIXPANEL_KEY, 1);
+
 			if (isTrackedEvent)
 			{
-				// so it won't be sent twice
-				PlayerPrefs.SetInt(MIXPANEL_KEY, 1);
-
 				TrackFirstTimeAppLaunched();
 			}
 			if (isTrackedPeople)

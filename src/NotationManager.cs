@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -71,13 +72,13 @@ public class NotationManager : MonoBehaviour
 			if (!PlayerPrefs.HasKey(k_NotationTimer))
 			{
 				notationTimer = DateTime.Now;
-				// Saved in the local culture format and read back with DateTime.Parse; a change of
-				// device culture can break the parse.
-				PlayerPrefs.SetString(k_NotationTimer, notationTimer.ToString());
+				// Saved and read back in the invariant culture, so a change of device culture keeps
+				// the parse working.
+				PlayerPrefs.SetString(k_NotationTimer, notationTimer.ToString(CultureInfo.InvariantCulture));
 			}
 			else
 			{
-				notationTimer = DateTime.Parse(PlayerPrefs.GetString(k_NotationTimer));
+				notationTimer = DateTime.Parse(PlayerPrefs.GetString(k_NotationTimer), CultureInfo.InvariantCulture);
 			}
 
 			if (HasTimerExpired())
@@ -169,6 +170,8 @@ public class NotationManager : MonoBehaviour
 		selectedNote = index + 1;
 		if (selectedNote >= 1)
 		{
+			// Only the last star picked within the second counts.
+			CancelInvoke("ButtonClick");
 			Invoke("ButtonClick", 1f);
 		}
 	}

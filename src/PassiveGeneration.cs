@@ -1,5 +1,6 @@
 using System.Collections;
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -255,12 +256,12 @@ public class PassiveGeneration : MonoBehaviour {
 	/// </summary>
 	public void SetLastTimeAsNow()
 	{
-		PlayerPrefs.SetString(LAST_TIME_PLAYED_KEY, DateTime.Now.ToString());
+		PlayerPrefs.SetString(LAST_TIME_PLAYED_KEY, DateTime.Now.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public void SetLastTimeAsNow(float seconds)
 	{
-		PlayerPrefs.SetString(LAST_TIME_PLAYED_KEY, DateTime.Now.AddSeconds(seconds).ToString());
+		PlayerPrefs.SetString(LAST_TIME_PLAYED_KEY, DateTime.Now.AddSeconds(seconds).ToString(CultureInfo.InvariantCulture));
 	}
 
 	/// <summary>
@@ -270,7 +271,8 @@ public class PassiveGeneration : MonoBehaviour {
 	private static DateTime GetLastTime()
 	{
 		// With no saved time it falls back to now, so elapsed time is about 0 and nothing is paid.
-		return DateTime.Parse(PlayerPrefs.GetString(LAST_TIME_PLAYED_KEY, DateTime.Now.ToString()));
+		// The invariant culture matches SetLastTimeAsNow whatever the device culture.
+		return DateTime.Parse(PlayerPrefs.GetString(LAST_TIME_PLAYED_KEY, DateTime.Now.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
 	}
 	#endregion PlayerPrefs
 }

@@ -29,6 +29,7 @@ public class PassiveGenerationUI : MonoBehaviour
 
     private string defaultHeaderText;
     private AdManager adManager;
+    private Sequence rewardSequence;
     public event Action OnCollectClickBtn;
     public event Action OnDoubleCollectClickBtn;
 
@@ -80,8 +81,8 @@ public class PassiveGenerationUI : MonoBehaviour
         {
             return;
         }
-        // Each call adds a listener; DisableDoubleBtn must run between two calls or clicks fire
-        // twice.
+        // Removed first, so two enables in a row never stack two click listeners.
+        DoubleCollectBtn.onClick.RemoveListener(DoubleCollectBtnClick);
         DoubleCollectBtn.onClick.AddListener(DoubleCollectBtnClick);
         DoubleCollectBtn.interactable = true;
         DoubleCollectBtn.GetComponentInChildren<Text>(true).text = doubleCollectString.GetTranslatedItem();
@@ -104,7 +105,8 @@ public class PassiveGenerationUI : MonoBehaviour
     private void OnDisable()
     {     
         DisableDoubleBtn();
-       
+        // Hiding stops the count coroutine, so its looping pulse is killed with it.
+        if (rewardSequence != null) rewardSequence.Kill(true);
     }
 
     public void Hide()
@@ -119,6 +121,8 @@ public class PassiveGenerationUI : MonoBehaviour
 
     public void HideButtons()
     {
+        // A pending ShowButtons from Show would bring them back.
+        CancelInvoke("ShowButtons");
         CollectBtn.gameObject.SetActive(false);
         if (DoubleCollectBtn != null)
         {
@@ -199,7 +203,7 @@ public class PassiveGenerationUI : MonoBehaviour
     {
         float timer = 0F;
         
-        Sequence seq = DOTween.Sequence();
+        Sequence seq = rewardSequence = DOTween.Sequence();
         seq.Append(RewardText.transform.DOScale(Vector3.one * 1.2F, 0.33F).SetEase(Ease.Linear));
         seq.Append(RewardText.transform.DOScale(Vector3.one, 0.33F).SetEase(Ease.Linear));
         // Loops forever until it is killed after the count ends.

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -42,14 +43,14 @@ public class PlayerData
 
 	public static double GetScore()
 	{
-		// Parsed with the current culture, matching ToString in SaveScore. A malformed stored
-		// string throws here.
-		return double.Parse(PlayerPrefs.GetString(SCORE_KEY, "0"));
+		// Parsed with the invariant culture, matching ToString in SaveScore, so a change of device
+		// culture reads the same value. A malformed stored string throws here.
+		return double.Parse(PlayerPrefs.GetString(SCORE_KEY, "0"), CultureInfo.InvariantCulture);
 	}
 
 	public static void SaveScore(double score)
 	{
-		PlayerPrefs.SetString(SCORE_KEY, score.ToString());
+		PlayerPrefs.SetString(SCORE_KEY, score.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public static int GetRevenueMultiplier()
@@ -64,32 +65,32 @@ public class PlayerData
 
 	public static double GetTotalScore()
 	{
-		return double.Parse(PlayerPrefs.GetString(TOTAL_SCORE_KEY, "0"));
+		return double.Parse(PlayerPrefs.GetString(TOTAL_SCORE_KEY, "0"), CultureInfo.InvariantCulture);
 	}
 
 	public static void SaveTotalScore(double totalScore)
 	{
-		PlayerPrefs.SetString(TOTAL_SCORE_KEY, totalScore.ToString());
+		PlayerPrefs.SetString(TOTAL_SCORE_KEY, totalScore.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public static double GetTempScore()
 	{
-		return double.Parse(PlayerPrefs.GetString(TEMP_SCORE_KEY, "0"));
+		return double.Parse(PlayerPrefs.GetString(TEMP_SCORE_KEY, "0"), CultureInfo.InvariantCulture);
 	}
 
 	public static void SaveTempScore(double tempScore)
 	{
-		PlayerPrefs.SetString(TEMP_SCORE_KEY, tempScore.ToString());
+		PlayerPrefs.SetString(TEMP_SCORE_KEY, tempScore.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public static double GetXp()
 	{
-		return double.Parse(PlayerPrefs.GetString(XP_KEY, "0"));
+		return double.Parse(PlayerPrefs.GetString(XP_KEY, "0"), CultureInfo.InvariantCulture);
 	}
 
 	public static void SaveXp(double xp)
 	{
-		PlayerPrefs.SetString(XP_KEY, xp.ToString());
+		PlayerPrefs.SetString(XP_KEY, xp.ToString(CultureInfo.InvariantCulture));
 	}
 
 	public static BallData GetBall(string ballId)

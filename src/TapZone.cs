@@ -10,9 +10,8 @@ public class TapZone : MonoBehaviour, IPointerDownHandler
 	{
 		if (OnTap != null)
 		{
-			// Sends the mouse position rather than eventData, which for touch is the first touch
-			// position.
-			OnTap (Input.mousePosition);
+			// The position of the pointer that pressed, also for a second finger.
+			OnTap (eventData.position);
 		}
 	}
 }

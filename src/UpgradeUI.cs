@@ -193,12 +193,12 @@ public class UpgradeUI : MonoBehaviour
     }
 
     /// <summary>
-    /// LevelText is used without a null check here, unlike in SetLevel. A NewUpgrade panel shows
-    /// the greyed power it would unlock, and other panels clear the value.
+    /// LevelText may be missing, as in SetLevel. A NewUpgrade panel shows the greyed power it
+    /// would unlock, and other panels clear the value.
     /// </summary>
     public void SetAsLocked(double cost, double power)
     {
-        LevelText.text = string.Empty;
+        if (LevelText != null) LevelText.text = string.Empty;
 
         if (CurrentValueText != null)
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
@@ -147,7 +148,7 @@ public class EconomyRuleTests : GameTest
         {
             Thread.Sleep(10);
         }
-        PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddSeconds(-seconds).ToString());
+        PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddSeconds(-seconds).ToString(CultureInfo.InvariantCulture));
         EngineHost.Resume();
         EngineHost.Frame();
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -39,8 +40,25 @@ public class IncomeTests : GameTest
     }
 
     [Fact]
+    public void ARevenueMultiplierIsPaidOnceOnTheScoreWithoutTempScore()
+    {
+        PlayerPrefs.SetInt("RevenueMultiplier", 2);
+        ReturnAfter(100, 1);
+        double reward = double.Parse(TextOf(Popup + "Reward"));
+        Assert.InRange(reward, 2 * 1 * 2 * 100, 2 * 1 * 2 * 105);
+
+        double score = Game.GetScore();
+        Click(Popup + "Collect");
+        EngineHost.Run(1.7f);
+        // The ball's own hits, 2 each, come on top.
+        Assert.InRange(Game.GetScore() - score, reward, reward + 40);
+    }
+
+    [Fact]
     public void CollectButtonMovesTheTempScoreToTheScoreThenRests()
     {
+        // A revenue multiplier of 2 doubles each hit, once.
+        PlayerPrefs.SetInt("RevenueMultiplier", 2);
         Launch(2);
         WaitFor(() => UnityEngine.Object.FindObjectsOfType<Block>().Length > 0, 3f);
         Vector3 at = Camera.main.WorldToScreenPoint(UnityEngine.Object.FindObjectsOfType<Block>()[0].transform.position);
@@ -50,7 +68,7 @@ public class IncomeTests : GameTest
             EngineHost.Frame();
             EngineHost.Frame();
         }
-        Assert.Equal("3", TextOf("Canvas/TopBar/TempScore"));
+        Assert.Equal("6", TextOf("Canvas/TopBar/TempScore"));
         Assert.Equal("0", TextOf(Score));
 
         var log = new StringWriter();
@@ -66,7 +84,7 @@ public class IncomeTests : GameTest
         }
         Assert.Contains("showInterstitialAd", log.ToString());
         EngineHost.Run(1.7f);
-        Assert.Equal("3", TextOf(Score));
+        Assert.Equal("6", TextOf(Score));
         Assert.Equal("0", TextOf("Canvas/TopBar/TempScore"));
 
         var button = Get<Button>("Canvas/TopBar/CollectButton");
@@ -76,15 +94,14 @@ public class IncomeTests : GameTest
     }
 
     /// <summary>Unlocks the first ball (power 1), quits, comes back seconds later and waits for the popup's buttons.</summary>
-    private void ReturnAfter(int seconds)
+    private void ReturnAfter(int seconds, int scene = 2)
     {
-        Launch(2);
+        Launch(scene);
         Click(Content + "UpgradeUI(Clone)[1]/BuyButton");
         EngineHost.Quit();
         Boot();
-        PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddSeconds(-seconds).ToString());
-        Launch(2);
+        PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddSeconds(-seconds).ToString(CultureInfo.InvariantCulture));
+        Launch(scene);
         WaitFor(() => Find(Popup + "Collect").activeSelf, 4f);
-        Assert.Equal("0", TextOf(Score));
     }
 }

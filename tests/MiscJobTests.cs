@@ -15,7 +15,7 @@ public class MiscJobTests : GameTest
     [Fact]
     public void RatingPromptShowsFiveSecondsAfterLaunchOnceADayPassedAndFiveStarsOpenTheStore()
     {
-        PlayerPrefs.SetString("NotationTimer", DateTime.Now.AddDays(-2).ToString());
+        PlayerPrefs.SetString("NotationTimer", DateTime.Now.AddDays(-2).ToString(CultureInfo.InvariantCulture));
         Launch();
         CanvasGroup popup = Get<CanvasGroup>("Canvas/RatingPopup");
         EngineHost.Run(4.3f);
@@ -94,7 +94,7 @@ public class MiscJobTests : GameTest
             EngineHost.Run(0.15f);
             Click("DeveloperMenu/Menu/NoAds");
             EngineHost.Pause();
-            PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddMinutes(-10).ToString());
+            PlayerPrefs.SetString("LastTimePlayed", DateTime.Now.AddMinutes(-10).ToString(CultureInfo.InvariantCulture));
             EngineHost.Resume();
         });
 

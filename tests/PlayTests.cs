@@ -135,6 +135,7 @@ public class PlayTests : GameTest
     [Fact]
     public void ALevelsBlocksAreMadeAndTheNextLevelFollowsWhenAllDie()
     {
+        int listening = BlockSpriteManager.OnSpriteChange?.GetInvocationList().Length ?? 0;
         string log = Output(() =>
         {
             Launch(1);
@@ -146,6 +147,8 @@ public class PlayTests : GameTest
             double paid = blocks.Sum(b => Math.Floor(b.GetLife()));
 
             Play.TapAllDead();
+            // Dead blocks no longer listen to the block look settings.
+            Assert.Equal(listening, BlockSpriteManager.OnSpriteChange?.GetInvocationList().Length ?? 0);
             Assert.Equal(paid.ToString(), TextOf("Canvas/TopBar/Score"));
             WaitFor(() => TextOf(Level) == "Level 2", 3f);
             Assert.Equal(52, Play.Lives(), 4);

@@ -81,6 +81,8 @@ public class RuleTests : GameTest
         Assert.Equal("1.00m", 1e6.ToShortString());
         Assert.Equal("45.6Q", 45.6e18.ToShortString());
         Assert.Equal("1.00aa", 1e123.ToShortString());
+        Assert.NotEqual(1e45.ToShortString(), 1e87.ToShortString());
+        Assert.NotEqual(1e48.ToShortString(), 1e90.ToShortString());
         Assert.Equal("Inf", double.PositiveInfinity.ToShortString());
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -28,7 +29,7 @@ public class SaveTests : GameTest
         WaitFor(() => TextOf(Tap + "Value") == "4", 2f);
 
         EngineHost.Pause();
-        Assert.Equal(Game.GetScore().ToString(), PlayerPrefs.GetString("score"));
+        Assert.Equal(Game.GetScore().ToString(CultureInfo.InvariantCulture), PlayerPrefs.GetString("score"));
         double score = Game.GetScore();
         double xp = Game.GetXp();
         var blocks = Saved();
@@ -48,19 +49,32 @@ public class SaveTests : GameTest
     [Fact]
     public void XpLevelTempScoreAndTimedBlocksSurviveARelaunch()
     {
-        Launch(2);
-        WaitFor(() => Play.Blocks().Length > 0, 1f);
-        for (int i = 0; i < 7; i++)
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
+        try
         {
-            Play.Tap(Play.Blocks()[0]);
-        }
-        var blocks = Saved();
-        Relaunch(2);
+            Launch(2);
+            WaitFor(() => Play.Blocks().Length > 0, 1f);
+            for (int i = 0; i < 7; i++)
+            {
+                Play.Tap(Play.Blocks()[0]);
+            }
+            var blocks = Saved();
+            EngineHost.Quit();
+            // The device's region changes before the next launch (a comma for decimals).
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Boot();
+            Launch(2);
 
-        Assert.Equal("Level 2", TextOf("Canvas/TopBar/Level"));
-        Assert.Equal("7", TextOf("Canvas/TopBar/TempScore"));
-        WaitFor(() => Mathf.Abs(Get<Image>("Canvas/TopBar/ProgressBar/Fill").fillAmount - 0.5f / 8.45f) < 0.001f, 1f);
-        Assert.All(blocks, s => Assert.Equal(s.life, At(s.at).GetLife()));
-        Assert.Contains(blocks, s => s.life == 3);
+            Assert.Equal("Level 2", TextOf("Canvas/TopBar/Level"));
+            Assert.Equal("7", TextOf("Canvas/TopBar/TempScore"));
+            WaitFor(() => Mathf.Abs(Get<Image>("Canvas/TopBar/ProgressBar/Fill").fillAmount - 0.5f / 8.45f) < 0.001f, 1f);
+            Assert.All(blocks, s => Assert.Equal(s.life, At(s.at).GetLife()));
+            Assert.Contains(blocks, s => s.life == 3);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

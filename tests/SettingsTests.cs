@@ -112,4 +112,20 @@ public class SettingsTests : GameTest
         Assert.DoesNotContain("createBanner", log);
         Assert.DoesNotContain("requestInterstitialAd", log);
     }
+
+    [Fact]
+    public void NoAdsGrantWhileTheNextFullScreenAdLoadsStopsIt()
+    {
+        Launch(2);
+        // Shows the loaded full-screen ad; the next one is requested and still on its way.
+        Click("Canvas/TopBar/CollectButton");
+        string log = Output(() =>
+        {
+            Click("DeveloperMenu/Menu/NoAds");
+            EngineHost.Run(0.2f);
+        });
+
+        Assert.DoesNotContain("requestInterstitialAd", log);
+        Assert.False(AdManager.instance.HasIntersitialReady());
+    }
 }

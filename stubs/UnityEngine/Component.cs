@@ -90,5 +90,7 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => World.Invoke(this, methodName, time);
 
         public void CancelInvoke() => World.CancelInvokes(this);
+
+        public void CancelInvoke(string methodName) => World.CancelInvokes(this, methodName);
     }
 }

@@ -152,7 +152,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void CancelInvokes(MonoBehaviour mb) => invokes.FindAll(i => ReferenceEquals(i.target, mb)).ForEach(i => i.cancelled = true);
+        internal static void CancelInvokes(MonoBehaviour mb, string methodName = null) =>
+            invokes.FindAll(i => ReferenceEquals(i.target, mb) && (methodName == null || i.method.Name == methodName)).ForEach(i => i.cancelled = true);
 
         /// <summary>Due Invokes fire, also on an inactive object; a destroyed one cancels them.</summary>
         private static void RunInvokes()
