@@ -27,7 +27,7 @@ public class Block : MonoBehaviour {
 	private bool showText;
 	private bool useColor;
 	private Tween _tween;
-	private Coroutine _textIEnumerator;
+	private Coroutine _textFlashCoroutine;
 	private bool tutorialEnabled;
 	private Sequence tutorialSequence;
 
@@ -199,9 +199,9 @@ public class Block : MonoBehaviour {
 		_tween = _spriteRenderer.transform.DOPunchScale(-Vector3.one * 0.05f, 0.4f, 8, 1);
 
 		// Restarting the flash keeps a single coroutine writing the text colour.
-		if (_textIEnumerator != null)
-			StopCoroutine(_textIEnumerator);
-		_textIEnumerator = StartCoroutine(TextFlash(0.08f));
+		if (_textFlashCoroutine != null)
+			StopCoroutine(_textFlashCoroutine);
+		_textFlashCoroutine = StartCoroutine(TextFlash(0.08f));
 
 		if (showFloatText)
 		{
@@ -230,7 +230,7 @@ public class Block : MonoBehaviour {
 			yield return null;
 		}
 		Text.color = Color.black;
-		_textIEnumerator = null;
+		_textFlashCoroutine = null;
 	}
 
 	private void OnCollisionEnter2D(Collision2D other)

@@ -19,23 +19,23 @@ public class Border : MonoBehaviour
     /// </summary>
     public void Refresh()
     {
-        float horizontalSize = 5.0f;
-        float verticalSize = horizontalSize;
-        float screenWorldHeight = ScreenSize.GetScreenWorldHeight();
+        float thickness = 5.0f;
+        float width = thickness;
+        float height = ScreenSize.GetScreenWorldHeight();
 
         float dir = IsInverted ? -1 : 1;
 
         if (IsVertical)
         {
-            screenWorldHeight = horizontalSize;
-            verticalSize = ScreenSize.GetScreenWorldWidth();
-            transform.position = new Vector3(0, dir * (ScreenSize.GetScreenWorldHeight()/2.0f + screenWorldHeight/2.0f + OffsetY));
+            height = thickness;
+            width = ScreenSize.GetScreenWorldWidth();
+            transform.position = new Vector3(0, dir * (ScreenSize.GetScreenWorldHeight()/2.0f + height/2.0f + OffsetY));
         }
         else
         {
-            transform.position = new Vector3(dir * (ScreenSize.GetScreenWorldWidth() /2.0f + verticalSize/2.0f), 0);
+            transform.position = new Vector3(dir * (ScreenSize.GetScreenWorldWidth() /2.0f + width/2.0f), 0);
         }
 
-        transform.localScale = new Vector3(verticalSize, screenWorldHeight);
+        transform.localScale = new Vector3(width, height);
     }
 }

@@ -38,8 +38,8 @@ public static class Extensions
     /// </summary>
     public static string GetNewIndex(int index)
     {
-        char l1 = (char)(97 + (index / 26));
-        char l2 = (char)(97 + (index % 26));
+        char l1 = (char)('a' + (index / 26));
+        char l2 = (char)('a' + (index % 26));
         return l1.ToString() + l2.ToString();
     }
     /// <summary>
@@ -50,19 +50,17 @@ public static class Extensions
     {
         if (value < 1) return "0";
         // The "#" format prints the rounded integer digits, and its length gives the magnitude.
-        string exponent = value.ToString("#");
-        if (exponent == "Infinity") return "Inf";
-        int exp = exponent.Length;
-        if (exponent.Length > 3)
+        string digits = value.ToString("#");
+        if (digits == "Infinity") return "Inf";
+        int digitCount = digits.Length;
+        if (digitCount > 3)
         {
-            string assembled = string.Empty;
-
-            assembled = exponent.Substring(0, 3);
-            int mod = exp % 3;
+            string assembled = digits.Substring(0, 3);
+            int mod = digitCount % 3;
             if (mod > 0)
                 assembled = assembled.Insert(mod, ".");
 
-            int index = (exp - 1) / 3;
+            int index = (digitCount - 1) / 3;
 
             string unit = string.Empty;
             if (index < StringUnits.Length)
@@ -71,11 +69,11 @@ public static class Extensions
             }
             else
             {
-                unit = Extensions.GetNewIndex(index - StringUnits.Length);
+                unit = GetNewIndex(index - StringUnits.Length);
             }
 
             return assembled + unit;
         }
-        else return exponent;
+        else return digits;
     }
 }

@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour
     List<double> _revenus;
 
     // Revenue multiplier
-    int revenueMultplier;
+    int revenueMultiplier;
 
     //FS
     public static int SecondsBetweenFS = 45;
@@ -97,7 +97,7 @@ public class GameManager : MonoBehaviour
         _blocksLife = GetBlocksLife(_level);
 
         // Load revenue multiplier
-        revenueMultplier = PlayerData.GetRevenueMultiplier();
+        revenueMultiplier = PlayerData.GetRevenueMultiplier();
 
         // Load stats
         _totalScore = PlayerData.GetTotalScore();
@@ -213,7 +213,7 @@ public class GameManager : MonoBehaviour
         PlayerData.SaveBlocks(BlockSpawner.GetBlocksData());
 
         // Save Revenue Multiplier
-        PlayerData.SaveRevenueMultiplier(revenueMultplier);
+        PlayerData.SaveRevenueMultiplier(revenueMultiplier);
 
         // Save Booster Data
         if(boosterManager != null)
@@ -284,15 +284,15 @@ public class GameManager : MonoBehaviour
 
     public int GetRevenueMultiplier()
     {
-        return revenueMultplier;
+        return revenueMultiplier;
     }
 
     public void SetRevenueMultiplier(int newValue)
     {
-        revenueMultplier = newValue;
+        revenueMultiplier = newValue;
 
         // A multiplier of 1 means no bonus, so the bonus indicator is hidden.
-        if (revenueMultplier == 1)
+        if (revenueMultiplier == 1)
             GameUIManager.Instance.SetRevenueBonus(false);
         else
             GameUIManager.Instance.SetRevenueBonus(true);
@@ -356,7 +356,7 @@ public class GameManager : MonoBehaviour
     {
         // All income passes through here, so the revenue multiplier is applied at this point, for
         // example 50 × 2 = 100.
-        amount *= revenueMultplier;
+        amount *= revenueMultiplier;
 
         _totalScore += amount;
 

@@ -50,9 +50,9 @@ public class LevelManager : MonoBehaviour
 
     public Block CreateBlockAt(Vector2 position)
     {
-        Block go = Instantiate(BlockPrefab, position, Quaternion.identity);
-        go.transform.localScale = Vector3.one * _blocSize;
-        _blocks.Add(go);
-        return go;
+        Block block = Instantiate(BlockPrefab, position, Quaternion.identity);
+        block.transform.localScale = Vector3.one * _blocSize;
+        _blocks.Add(block);
+        return block;
     }
 }

@@ -38,7 +38,7 @@ public class MuteButton :MonoBehaviour
     {
         // Static state is loaded in Awake so other components' Start methods see it through
         // IsMuted.
-        muted = LoadMuteSate();
+        muted = LoadMuteState();
     }
 
     private void Start()
@@ -112,7 +112,7 @@ public class MuteButton :MonoBehaviour
         }
     }
 
-    private static bool LoadMuteSate()
+    private static bool LoadMuteState()
     {
         return PlayerPrefs.HasKey(k_muteSound);
     }

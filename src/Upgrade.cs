@@ -274,20 +274,19 @@ public class Upgrade
 
     private void UpdateTutorial()
     {
-        // Here found is true when no hint matched, so the hint gets hidden.
-        bool found = true;
+        bool hideTutorial = true;
         for(int i =0; i < TutorialLevels.Length; ++i)
         {
             // TutorialTexts must be at least as long as TutorialLevels.
             if (_currentLevel == TutorialLevels[i] && CanBuyNextUpgrade())
             {
                 _ui.DisplayTutorial(TutorialTexts[i]);
-                found = false;
+                hideTutorial = false;
                 break;
             }
         }
 
-        if (found) _ui.HideTutorial();
+        if (hideTutorial) _ui.HideTutorial();
     }
 
     public void UpdateUpgradeArrow()
