@@ -88,8 +88,7 @@ public class AdManager : MonoBehaviour
     {
         // Uses local wall-clock time; a default lastFSSeenTime gives a very large elapsed value,
         // so the first interstitial is never held back.
-        float totalSeconds = (float)(DateTime.Now - lastFSSeenTime).TotalSeconds;
-        return totalSeconds;
+        return (float)(DateTime.Now - lastFSSeenTime).TotalSeconds;
     }
 
     public void SetCurrentRewardedCallback(Action callback)

@@ -223,9 +223,6 @@ public class Block : MonoBehaviour {
 		
 		Text.color = Color.white;
 		while (timer < duration) {
-			float percent = timer / duration;
-			float color = 1f - percent;
-
 			timer += Time.deltaTime;
 			yield return null;
 		}
@@ -235,7 +232,7 @@ public class Block : MonoBehaviour {
 
 	private void OnCollisionEnter2D(Collision2D other)
 	{
-		if ((bool) other.gameObject.GetComponent<Ball>())
+		if (other.gameObject.GetComponent<Ball>())
 		{
 			var ball = other.gameObject.GetComponent<Ball>();
 			// The ball learns the damage actually dealt, which is at most the block's remaining

@@ -34,7 +34,7 @@ public class BlockSpawnPoints : MonoBehaviour {
         // The slot leaves the free list before spawning, so it cannot be picked twice.
         RemoveSpawnPoint(spawnPoint);
            
-        var newBlock = Instantiate(BlockPrefab, spawnPoint.position, Quaternion.Euler(0, 0, 0));
+        var newBlock = Instantiate(BlockPrefab, spawnPoint.position, Quaternion.identity);
         
 		newBlock.SetLife(GameManager.Instance.GetCurrentBlocksLife());
 		newBlock.SetMaximumLife(GameManager.Instance.GetCurrentBlocksLife());

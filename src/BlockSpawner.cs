@@ -47,8 +47,7 @@ public class BlockSpawner : MonoBehaviour
 
 	public void LoadBlocksFromData(BlocksData data) {
 		if (data == null) return;
-		var blocks = data.Blocks;
-		foreach (var block in blocks)
+		foreach (var block in data.Blocks)
 			CreateBlockAtPositionWithLife(block.Position, block.Life);
 	}
 
@@ -120,7 +119,7 @@ public class BlockSpawner : MonoBehaviour
 	/// The given life also becomes max life, so a restored block treats its saved life as full.
 	/// </summary>
 	private void CreateBlockAtPositionWithLife(Vector3 position, double life){
-		var newBlock = Instantiate(BlockPrefab, position, Quaternion.Euler(0, 0, 0));
+		var newBlock = Instantiate(BlockPrefab, position, Quaternion.identity);
 		newBlock.transform.SetParent(transform, true);
 		newBlock.SetLife(life);
 		newBlock.SetMaximumLife(life);

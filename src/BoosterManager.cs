@@ -37,7 +37,7 @@ public class BoosterManager : MonoBehaviour
     {
         // Only one availability wait runs at a time; later calls while it waits are ignored.
         if (availabilityCoroutine == null)
-            availabilityCoroutine = StartCoroutine((WaitForRVAvailable()));
+            availabilityCoroutine = StartCoroutine(WaitForRVAvailable());
     }
 
     IEnumerator WaitForRVAvailable()

@@ -32,9 +32,7 @@ public class InternetManager : MonoBehaviour
         // Polls every 2 seconds and fires events only when the state changes, not on every check.
         while(true)
         {
-            bool success = true;
-
-            success = Application.internetReachability != NetworkReachability.NotReachable;
+            bool success = Application.internetReachability != NetworkReachability.NotReachable;
 
             if (!success)
             {

@@ -104,8 +104,7 @@ public class NotationManager : MonoBehaviour
 
 	private double GetSecondsElapsed()
 	{
-		DateTime now = DateTime.Now;
-		return (now - notationTimer).TotalSeconds;
+		return (DateTime.Now - notationTimer).TotalSeconds;
 	}
 
 	private bool HasTimerExpired()

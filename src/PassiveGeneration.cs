@@ -114,8 +114,8 @@ public class PassiveGeneration : MonoBehaviour {
 	{
 		callbackAssigned = false;
 
-		UI.OnCollectClickBtn -= this.GiveReward;
-		UI.OnDoubleCollectClickBtn -= this.GiveDoubleReward;
+		UI.OnCollectClickBtn -= GiveReward;
+		UI.OnDoubleCollectClickBtn -= GiveDoubleReward;
 
 		CollectReward();
 
@@ -150,8 +150,8 @@ public class PassiveGeneration : MonoBehaviour {
 	{
 		callbackAssigned = false;
 
-		UI.OnCollectClickBtn -= this.GiveReward;
-		UI.OnDoubleCollectClickBtn -= this.GiveDoubleReward;
+		UI.OnCollectClickBtn -= GiveReward;
+		UI.OnDoubleCollectClickBtn -= GiveDoubleReward;
 
 		StartCoroutine(DoubleGainsAnimation(1f, 1f, "Your <color=#FFD209FF>x2</color> earnings are:"));
 	}
@@ -226,8 +226,7 @@ public class PassiveGeneration : MonoBehaviour {
 	/// <returns>The factor.</returns>
 	public double GetIncomePerSecond()
 	{
-		double incomePerSecond = GameManager.Instance.GetTotalPower() * PassiveGenerationMultiplier;
-		return incomePerSecond;
+		return GameManager.Instance.GetTotalPower() * PassiveGenerationMultiplier;
 	}
 
 	/// <summary>

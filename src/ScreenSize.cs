@@ -8,13 +8,11 @@ public class ScreenSize
     /// </summary>
     public static float GetScreenWorldWidth()
     {
-        float width = GetScreenWorldHeight() * Camera.main.aspect; ;
-        return width;
+        return GetScreenWorldHeight() * Camera.main.aspect;
     }
 
     public static float GetScreenWorldHeight()
     {
-        float height = Camera.main.orthographicSize * 2;
-        return height;
+        return Camera.main.orthographicSize * 2;
     }
 }

@@ -32,13 +32,11 @@ public class TranslationManager : MonoBehaviour
 
     public void RefreshLanguage()
     {
-        int translationCount = 0;
         // FindObjectsOfTypeAll also returns inactive objects, so hidden texts are updated too.
         Object[] texts = Resources.FindObjectsOfTypeAll(typeof(TranslationTextUI));
         foreach (TranslationTextUI text in texts)
         {
             text.Apply();
-            translationCount++;
         }
     }
 }
