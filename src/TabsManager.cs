@@ -31,7 +31,7 @@ public class TabsManager : MonoBehaviour
 	{
 		CloseTabs();
 		SetupBtnCallbacks();
-		OpenTab(0);
+		OpenTab((int)Tabs.Upgrades);
 	}
 
 	private void SetupBtnCallbacks()
