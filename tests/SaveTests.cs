@@ -32,6 +32,7 @@ public class SaveTests : GameTest
         Assert.Equal(Game.GetScore().ToString(CultureInfo.InvariantCulture), PlayerPrefs.GetString("score"));
         double score = Game.GetScore();
         double xp = Game.GetXp();
+        double nextLevelXp = Game.GetCurrentNextLevelXp();
         var blocks = Saved();
         Relaunch(1);
 
@@ -43,7 +44,9 @@ public class SaveTests : GameTest
         Assert.Equal(blocks.Count, Play.Blocks().Length);
         double hitSince = blocks.Sum(s => s.life - At(s.at).GetLife());
         Assert.Equal(score + hitSince, Game.GetScore(), 6);
-        Assert.Equal(xp + hitSince, Game.GetXp(), 6);
+        // A hit after the relaunch may raise the XP level, which keeps only the rest.
+        double expectedXp = xp + hitSince >= nextLevelXp ? xp + hitSince - nextLevelXp : xp + hitSince;
+        Assert.Equal(expectedXp, Game.GetXp(), 6);
     }
 
     [Fact]
